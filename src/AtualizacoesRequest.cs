@@ -1,0 +1,11 @@
+using System;
+using System.Web;
+
+namespace Integration.WebService
+{
+    public class AtualizacoesRequest
+    {
+        public DateTime Data;
+        public User Utilizador;
+    }
+}

@@ -1,0 +1,155 @@
+using Classes;
+using E1.Classes;
+using System;
+using System.Collections.Generic;
+using System.Web.Http;
+using System.Web.Http.Results;
+using System.Net.Http.Headers;
+using System.Net.Http;
+using System.Net.Http.Extensions.Compression.Core.Compressors;
+
+namespace Integration.WebService
+{
+    public class PedidoRecolhaRequest
+    {
+        /// <summary>
+        /// Recolha a ser adicionada
+        /// </summary>
+        public PedidoRecolha Recolha;
+        /// <summary>
+        /// Utilizador que adiciona a recolha
+        /// </summary>
+        public User Utilizador;
+    }
+
+    public class FechoDiaReturn : Return
+    {
+        public LabelReturn Report;
+    }
+
+    public class PicagensReturn : Return
+    {
+        public List<Classes.ErroPicagem> Erros;
+    }
+
+    public class ServicosExpedicaoReturn : Return
+    {
+        public List<Models.Servico> Servicos { get; set; }
+    }
+
+    public class PedidosExpedicaoReturn : Return
+    {
+        
+    }
+
+    public class PedidoExpedicaoReturn: Return
+    {
+        /// <summary>
+        /// ID da recolha gerado
+        /// </summary>
+        public Guid ID;
+
+        /// <summary>
+        /// Número da recolha gerado
+        /// </summary>
+        public string Numero;
+
+        /// <summary>
+        /// Etiqueta da recolha em PDF e base64
+        /// </summary>
+        public LabelReturn Etiqueta;
+
+        /// <summary>
+        /// Etiquetas dos volumes da recolha em PDF e base64
+        /// </summary>
+        public List<LabelReturn> Etiquetas;
+    }
+
+    public class PedidoRecolhaReturn : Return
+    {
+        /// <summary>
+        /// Número da recolha gerada
+        /// </summary>
+        public string PedidoRecolhaNumero;
+    }
+
+    public class PicagensRequest
+    {
+        /// <summary>
+        /// Picagens a ser registadas
+        /// </summary>
+        public IEnumerable<Classes.Picagem> Picagens { get; set; }
+    }
+
+    public class PicagensCartasPorteReturn : Return
+    {
+        public List<CartaPorte> cartasporte;
+    }
+
+    public class RecolhasDadosReturn : Return
+    {
+        /// <summary>
+        /// Dados das recolhas
+        /// </summary>
+        public List<Models.Recolha> recolhas;
+    }
+
+    public class RegistarCaixaReturn : Return
+    {
+        public Classes.Logistica.clsCaixa Caixa { get; set; }
+    }
+
+    public class Return
+    {
+        public States State { get; set; }
+        public string Message { get; set; }
+    }
+
+    public class SessoesPicagemRequest
+    {
+        /// <summary>
+        /// Código da empresa
+        /// </summary>
+        public string Empresa;
+        /// <summary>
+        /// Utilizador que pretende obter as sessões de picagem
+        /// </summary>
+        public User Utilizador;
+    }
+
+    public class AgenciasReturn : Return
+    {
+        /// <summary>
+        /// Dados das agências
+        /// </summary>
+        public List<Agencia> Agencias { get; set; }
+    }
+
+    public class RotasReturn : Return
+    {
+        /// <summary>
+        /// Dados das rotas
+        /// </summary>
+        public List<Rota> Rotas { get; set; }
+    }
+
+    public class TrackingReturn : Return
+    {
+        public List<TrackingState> Estados { get; set; }
+    }
+
+    public class TrackingState
+    {
+        public string Estado { get; set; }
+        public DateTime Data { get; set; }
+        public string Observacoes { get; set; }
+        public string POD { get; set; }
+    }
+
+    public class User
+    {
+        public string Username;
+        public string Password;
+        public DateTime? DataHoraPDA;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Web;
+using Classes;
+
+namespace Integration.WebService
+{
+    public class Morada : clsMorada
+    {
+      
+    }
+}
