@@ -1,7 +1,6 @@
 using BLL;
 using Classes;
 using System.Web;
-using Integration.WebService.Business_Rules;
 
 namespace Integration.WebService
 {

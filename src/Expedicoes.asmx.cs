@@ -23,7 +23,7 @@ namespace Integration.WebService
     [WebService(Namespace = "http://tempuri.org/")]
     [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
     [ToolboxItem(false)]
-    public class Expedicoes : WebService
+    public class Expedicoes : System.Web.Services.WebService
     {
         public System.Web.Http.IHttpActionResult InnerResult { get; private set; }
 

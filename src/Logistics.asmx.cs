@@ -8,10 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Web.Services;
 using Integration.Fornecedores.UPS;
-using Integration.Fornecedores.UPS.Models;
-using UPS.Models.Models;
 using Integration.WebService.Returns;
-using Integration.WebService.Serialization;
 
 namespace Integration.WebService
 {

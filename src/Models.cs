@@ -152,4 +152,101 @@ namespace Integration.WebService
         public string Password;
         public DateTime? DataHoraPDA;
     }
+    public class LoginReturn : Return
+    {
+        public Models.Utilizador User;
+    }
+
+    public class LabelReturn
+    {
+        public TipoEtiqueta Formato;
+        public string base64Label;
+    }
+
+    public class EmpresasReturn : Return
+    {
+        public List<Models.Empresa> empresas;
+    }
+
+    public class CartasPorteEstadosReturn : Return
+    {
+        public List<CartaPorteEstado> Estados;
+    }
+
+    public class CartasPortePODsReturn : Return
+    {
+        public List<CartaPortePOD> PODs;
+    }
+
+    public class CartasPorteDACsReturn : Return
+    {
+        public List<CartaPorteDAC> DACs;
+    }
+
+    public class CodigosPostaisAgenciasReturn : Return
+    {
+        public List<CodigoPostalAgencia> CodigosPostaisAgencias;
+    }
+
+    public class PedidoExpedicaoRequest
+    {
+        public PedidoExpedicao Expedicao;
+        public Label Etiqueta;
+        public User Utilizador;
+    }
+
+    public class EtiquetaExpedicaoRequest
+    {
+        public Guid? ID;
+        public string Numero;
+        public Label Etiqueta;
+        public User Utilizador;
+    }
+
+    public class PedidoExpedicao
+    {
+        public string CartaPorte;
+        public string Referencia;
+        public string Servico;
+        public Morada MoradaRemetente;
+        public Morada MoradaDestinatario;
+        public decimal COD;
+        public bool DAC;
+        public string Observacoes;
+        public string TipoPacote;
+        public string DescricaoVolumes;
+        public short NCaixas;
+        public decimal PesoTotal;
+        public decimal Comprimento;
+        public decimal Largura;
+        public decimal Altura;
+        public List<Pacote> Pacote;
+    }
+
+    public class Pacote
+    {
+        public bool Registado;
+        public string DescricaoVolumes;
+        public short NCaixas;
+        public decimal PesoTotal;
+        public decimal Comprimento;
+        public decimal Largura;
+        public decimal Altura;
+    }
+
+    public class RegistoAbastecimentoRequest
+    {
+        public string Viatura;
+        public int KMs;
+        public decimal Valor;
+        public decimal Litros;
+        public decimal ValorAdBlue;
+        public decimal LitrosAdBlue;
+        public string Posto;
+    }
+
+    public class RegistoAbastecimentosRequest
+    {
+        public List<Abastecimento> Abastecimentos;
+    }
 }

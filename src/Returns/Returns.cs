@@ -37,7 +37,7 @@ namespace Integration.WebService.Returns
         public List<Integration.Fornecedores.UPS.DropLocation> PontosEntrega;
     }
 
-    public class PosicoesLogisticasReturn : Return
+    public class getPosicoesLogisticasReturn : Return
     {
         public List<Classes.Logistica.clsPosicao_Logistica> Posicoes { get; set; }
     }
@@ -55,5 +55,13 @@ namespace Integration.WebService.Returns
     public class StocksReturn : Return
     {
         public List<Classes.Logistica.clsCaixa> Caixas;
+    }
+}
+
+namespace Integration.WebService.Returns
+{
+    public class getPedidoExpedicaoReturn : Return
+    {
+        public Classes.Logistica.clsPedidos_Expedicao Pedido;
     }
 }
