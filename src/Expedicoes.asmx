@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Expedicoes.asmx.cs" Class="Integration.WebService.Expedicoes" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Logistica.asmx.cs" Class="Integration.WebService.Logistica" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Logistics.asmx.cs" Class="Integration.WebService.Logistics" %>

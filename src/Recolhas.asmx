@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Recolhas.asmx.cs" Class="Integration.WebService.Recolhas" %>

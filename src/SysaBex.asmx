@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="SysaBex.asmx.cs" Class="Integration.WebService.SysaBex" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="tracking.asmx.cs" Class="Integration.WebService.tracking" %>
