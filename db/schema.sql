@@ -16,3 +16,36 @@ CREATE TABLE utilizadores (
     pais          text,
     datalogin     timestamp
 );
+
+CREATE TABLE viaturas (
+    matricula text PRIMARY KEY,
+    descricao text,
+    kms       integer NOT NULL DEFAULT 0,
+    ativa     boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE postos_abastecimento (
+    codigo text PRIMARY KEY,
+    nome   text
+);
+
+CREATE TABLE abastecimentos (
+    id           serial PRIMARY KEY,
+    viatura      text,
+    kms          integer NOT NULL,
+    valor        numeric(12,2) NOT NULL,
+    litros       numeric(12,2) NOT NULL,
+    valoradblue  numeric(12,2) NOT NULL,
+    litrosadblue numeric(12,2) NOT NULL,
+    posto        text,
+    operador     text,
+    data         timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE uso_viaturas (
+    id       serial PRIMARY KEY,
+    viatura  text,
+    estafeta text,
+    kms      integer NOT NULL,
+    data     timestamp NOT NULL
+);

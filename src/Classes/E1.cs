@@ -22,6 +22,8 @@ namespace E1.Classes
 
     public class PostoAbastecimento
     {
+        public string Codigo { get; set; }
+        public string Nome { get; set; }
     }
 
     public class CartaPorteReferencia

@@ -1,3 +1,5 @@
+using System;
+
 namespace Classes
 {
     public class Viatura
@@ -21,5 +23,9 @@ namespace Classes
 
     public class RegistoUsoViatura
     {
+        public string Viatura { get; set; }
+        public string Estafeta { get; set; }
+        public int KMs { get; set; }
+        public DateTime Data { get; set; }
     }
 }
