@@ -49,3 +49,46 @@ CREATE TABLE uso_viaturas (
     kms      integer NOT NULL,
     data     timestamp NOT NULL
 );
+
+CREATE SEQUENCE recolhas_numero START 100000;
+
+CREATE TABLE recolhas (
+    recolha             text PRIMARY KEY DEFAULT nextval('recolhas_numero')::text,
+    cliente             text,
+    referencia          text,
+    data                timestamp NOT NULL DEFAULT now(),
+    datarecolhapedida   timestamp NOT NULL,
+    servico             text,
+    tipopacote          text,
+    descricaovolumes    text,
+    ncaixas             smallint NOT NULL,
+    comprimento         numeric(12,2) NOT NULL,
+    largura             numeric(12,2) NOT NULL,
+    altura              numeric(12,2) NOT NULL,
+    peso                numeric(12,3) NOT NULL,
+    observacoes         text,
+    moradarecolha       jsonb,
+    moradaentrega       jsonb,
+    tipo                integer NOT NULL,
+    estafeta            text,
+    estafetaleitura     boolean NOT NULL DEFAULT false,
+    dataultimaalteracao timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE recolhas_volumes (
+    recolha     text NOT NULL REFERENCES recolhas,
+    tipo        integer NOT NULL,
+    tipo_pacote text,
+    volumes     smallint NOT NULL,
+    comprimento numeric(12,2) NOT NULL,
+    largura     numeric(12,2) NOT NULL,
+    altura      numeric(12,2) NOT NULL,
+    peso        numeric(12,3) NOT NULL
+);
+
+CREATE TABLE recolhas_registos (
+    recolha     text NOT NULL REFERENCES recolhas,
+    estado      text,
+    data        timestamp NOT NULL,
+    observacoes text
+);

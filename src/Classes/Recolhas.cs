@@ -17,6 +17,10 @@ namespace Classes
     public class Recolha : RecolhaBase
     {
         public string Cliente { get; set; }
+        public string ClienteNome { get; set; }
+        public DateTime Data { get; set; }
+        public string Estafeta { get; set; }
+        public bool EstafetaLeitura { get; set; }
         public string Referencia { get; set; }
         public DateTime DataRecolhaPedida { get; set; }
         public string Servico { get; set; }
@@ -45,11 +49,23 @@ namespace Classes
         public decimal Peso { get; set; }
     }
 
+    /// <summary>
+    /// Registo de um estafeta sobre uma recolha (estado, quando e observações).
+    /// </summary>
     public class RegistoRecolha
     {
+        public string Recolha { get; set; }
+        public string Estado { get; set; }
+        public DateTime Data { get; set; }
+        public string Observacoes { get; set; }
     }
 
+    /// <summary>
+    /// Passagem de uma recolha para outro estafeta.
+    /// </summary>
     public class RecolhaTransferencia
     {
+        public string Recolha { get; set; }
+        public string Estafeta { get; set; }
     }
 }
