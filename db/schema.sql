@@ -92,3 +92,127 @@ CREATE TABLE recolhas_registos (
     data        timestamp NOT NULL,
     observacoes text
 );
+
+CREATE TABLE posicoes_logisticas (
+    posicao   text PRIMARY KEY,          -- A-1-4-C-1-2
+    descricao text
+);
+
+CREATE TABLE packing_lists (
+    packinglist text PRIMARY KEY,
+    estado      text NOT NULL DEFAULT 'Aberta'   -- Aberta, Fechada
+);
+
+-- Caixas anunciadas numa packing list (estado Pendente) até à sua entrada no armazém (Disponivel); Picada depois de picada.
+CREATE TABLE caixas (
+    barcode     text PRIMARY KEY,
+    cliente     text,
+    localizador text,
+    packinglist text REFERENCES packing_lists,
+    estado      text NOT NULL DEFAULT 'Pendente',
+    posicao     text REFERENCES posicoes_logisticas,
+    carta_porte text
+);
+
+CREATE TABLE pedidos_expedicao (
+    pedido       bigint PRIMARY KEY,
+    id           uuid NOT NULL UNIQUE,
+    cliente      text,
+    carta_porte  integer,
+    semexpedicao boolean NOT NULL DEFAULT false
+);
+
+-- Linhas de picagem: cada linha pede uma caixa de um localizador; barcode é a caixa que lhe fica associada.
+CREATE TABLE pedidos_expedicao_linhas (
+    linha       serial PRIMARY KEY,
+    pedido      uuid NOT NULL REFERENCES pedidos_expedicao (id),
+    localizador text,
+    barcode     text REFERENCES caixas
+);
+
+CREATE TABLE empresas (
+    empresa text PRIMARY KEY,
+    nome    text,
+    ativa   boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE sessoes_picagem (
+    id       serial PRIMARY KEY,
+    empresa  text NOT NULL,
+    filial   text,
+    operador text,
+    data     timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE picagens (
+    sessao  integer NOT NULL REFERENCES sessoes_picagem,
+    barcode text NOT NULL,
+    data    timestamp NOT NULL,
+    PRIMARY KEY (sessao, barcode)
+);
+
+CREATE TABLE auditorias_volumes (
+    barcode     text NOT NULL,
+    peso        numeric(12,3) NOT NULL,
+    comprimento numeric(12,2) NOT NULL,
+    altura      numeric(12,2) NOT NULL,
+    largura     numeric(12,2) NOT NULL,
+    operador    text,
+    data        timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE servicos (
+    servico         text PRIMARY KEY,
+    nome            text,
+    empresa_servico text,                 -- empresa que faz o serviço (RED: sem conversão interna)
+    conversao       numeric(12,4) NOT NULL DEFAULT 0,
+    servicointerno  text,
+    paisorigem      text,
+    paisdestino     text
+);
+
+CREATE SEQUENCE cartas_porte_numero START 10000 MAXVALUE 99999;
+
+-- Número de uma carta de porte: serie (3 caracteres) + carta_porte (5 dígitos).
+CREATE TABLE cartas_porte (
+    id                           uuid PRIMARY KEY DEFAULT gen_random_uuid(),
+    serie                        text NOT NULL,
+    carta_porte                  integer NOT NULL DEFAULT nextval('cartas_porte_numero'),
+    data                         timestamp NOT NULL DEFAULT now(),
+    cliente                      text,
+    utilizador                   text,
+    estado                       text NOT NULL DEFAULT 'Aberta',   -- Aberta, Fechada, Anulada
+    verificada                   boolean NOT NULL DEFAULT false,
+    servico                      text,
+    servicofaturacao             text,
+    filialdestino                text,
+    tipo_pacote                  text,
+    nomeremetente                text,
+    de                           text,
+    telefoneremetente            text,
+    morada1remetente             text,
+    morada2remetente             text,
+    paisremetente                text,
+    codigopostalremetente        text,
+    cidaderemetente              text,
+    usa_estadoremetente          text,
+    emailremetente               text,
+    nomedestinatario             text,
+    para                         text,
+    telefonedestinatario         text,
+    morada1destinatario          text,
+    morada2destinatario          text,
+    paisdestinatario             text,
+    codigopostaldestinatario     text,
+    cidadedestinatario           text,
+    usa_estadodestinatario       text,
+    emaildestinatario            text,
+    contra_reembolso             boolean NOT NULL DEFAULT false,
+    valor                        numeric(12,2) NOT NULL DEFAULT 0,
+    pedido_documento             boolean NOT NULL DEFAULT false,
+    pedido_documento_observacoes text,
+    referenciacliente            text,
+    kgs                          numeric(12,3) NOT NULL DEFAULT 0,
+    valorvolumetria              numeric(12,4),
+    UNIQUE (serie, carta_porte)
+);
