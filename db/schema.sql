@@ -14,7 +14,10 @@ CREATE TABLE utilizadores (
     codigo_postal text,
     localidade    text,
     pais          text,
-    datalogin     timestamp
+    datalogin     timestamp,
+    entidade         uuid,
+    converterinterno boolean NOT NULL DEFAULT false,   -- serviços convertidos no serviço interno em rotas internas
+    recolhabrarotra  boolean NOT NULL DEFAULT false
 );
 
 CREATE TABLE viaturas (
@@ -176,7 +179,7 @@ CREATE SEQUENCE cartas_porte_numero START 10000 MAXVALUE 99999;
 -- Número de uma carta de porte: serie (3 caracteres) + carta_porte (5 dígitos).
 CREATE TABLE cartas_porte (
     id                           uuid PRIMARY KEY DEFAULT gen_random_uuid(),
-    serie                        text NOT NULL,
+    serie                        text NOT NULL DEFAULT '001',
     carta_porte                  integer NOT NULL DEFAULT nextval('cartas_porte_numero'),
     data                         timestamp NOT NULL DEFAULT now(),
     cliente                      text,
@@ -215,4 +218,62 @@ CREATE TABLE cartas_porte (
     kgs                          numeric(12,3) NOT NULL DEFAULT 0,
     valorvolumetria              numeric(12,4),
     UNIQUE (serie, carta_porte)
+);
+
+CREATE TABLE cartas_porte_pacotes (
+    carta_porte uuid NOT NULL REFERENCES cartas_porte,
+    pacote      integer NOT NULL,            -- 1..N
+    descricao   text,
+    peso        numeric(12,3) NOT NULL,
+    comprimento numeric(12,2) NOT NULL,
+    largura     numeric(12,2) NOT NULL,
+    altura      numeric(12,2) NOT NULL,
+    PRIMARY KEY (carta_porte, pacote)
+);
+
+CREATE TABLE entidades (
+    id     uuid PRIMARY KEY,
+    codigo text NOT NULL
+);
+
+CREATE TABLE utilizadores_servicos (
+    username text NOT NULL,
+    servico  text NOT NULL,
+    ativo    boolean NOT NULL DEFAULT true,
+    PRIMARY KEY (username, servico)
+);
+
+CREATE TABLE servico_pacotes (
+    servico text NOT NULL,
+    pacotes text NOT NULL,                   -- tipo de pacote aceite pelo serviço
+    PRIMARY KEY (servico, pacotes)
+);
+
+-- Fator volumétrico (kg por unidade de volume) de uma entidade num serviço.
+CREATE TABLE volumetria_servicos (
+    entidade text NOT NULL,                  -- entidades.codigo
+    servico  text NOT NULL,
+    valor    numeric(12,4) NOT NULL,
+    PRIMARY KEY (entidade, servico)
+);
+
+-- Códigos postais (4 ou 8 caracteres) servidos internamente, por lista: SemRotaES, RotaES, GeralSede.
+CREATE TABLE codigos_postais_internos (
+    lista        text NOT NULL,
+    codigopostal text NOT NULL,
+    filial       text,
+    exclusao     boolean NOT NULL DEFAULT false,
+    PRIMARY KEY (lista, codigopostal)
+);
+
+CREATE TABLE alertas (
+    id    serial PRIMARY KEY,
+    texto text NOT NULL,
+    ativo boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE alertas_aceites (
+    alerta  integer NOT NULL REFERENCES alertas,
+    cliente text NOT NULL,
+    PRIMARY KEY (alerta, cliente)
 );

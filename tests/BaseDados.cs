@@ -6,6 +6,9 @@ using System.Web.Http;
 using BLL;
 using Integration.WebService;
 using Npgsql;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Integration.WebService.Tests
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Classes;
 using E1.Classes;
 
@@ -7,9 +8,55 @@ namespace BLL
 {
     public static class bllCartas_Porte
     {
-        public static void Inserir(clsCartas_Porte cartaPorte, TipoEtiqueta formato) { throw new NotImplementedException(); }
-        public static void AnularCPCliente(Guid? id, string numero, string cliente) { throw new NotImplementedException(); }
-        public static List<CartaPorteReferencia> getClienteReferenciaCartasPorte(string cliente, List<string> referencias) { throw new NotImplementedException(); }
+        private static readonly string[] Colunas = { "cliente", "utilizador", "servico", "servicofaturacao", "filialdestino", "tipo_pacote", "nomeremetente", "de",
+            "telefoneremetente", "morada1remetente", "morada2remetente", "paisremetente", "codigopostalremetente", "cidaderemetente", "usa_estadoremetente",
+            "emailremetente", "nomedestinatario", "para", "telefonedestinatario", "morada1destinatario", "morada2destinatario", "paisdestinatario",
+            "codigopostaldestinatario", "cidadedestinatario", "usa_estadodestinatario", "emaildestinatario", "contra_reembolso", "valor", "pedido_documento",
+            "pedido_documento_observacoes", "referenciacliente", "kgs" };
+
+        /// <summary>
+        /// Guarda a carta de porte e os seus pacotes; a carta de porte fica com o seu ID, Serie e número (Carta_Porte).
+        /// </summary>
+        public static void Inserir(clsCartas_Porte cp, TipoEtiqueta formato)
+        {
+            object[] valores = { cp.Cliente, cp.Utilizador, cp.Servico, cp.ServicoFaturacao, cp.FilialDestino, cp.Tipo_Pacote, cp.NomeRemetente, cp.De,
+                cp.TelefoneRemetente, cp.Morada1Remetente, cp.Morada2Remetente, cp.PaisRemetente, cp.CodigoPostalRemetente, cp.CidadeRemetente,
+                cp.USA_EstadoRemetente, cp.EmailRemetente, cp.NomeDestinatario, cp.Para, cp.TelefoneDestinatario, cp.Morada1Destinatario,
+                cp.Morada2Destinatario, cp.PaisDestinatario, cp.CodigoPostalDestinatario, cp.CidadeDestinatario, cp.USA_EstadoDestinatario,
+                cp.EmailDestinatario, cp.Contra_Reembolso, cp.Valor, cp.Pedido_Documento, cp.Pedido_Documento_Observacoes, cp.ReferenciaCliente,
+                cp.Pacotes.Sum(p => p.Peso) };
+            clsCartas_Porte criada = bllBase.Lista("INSERT INTO cartas_porte (" + string.Join(", ", Colunas) + ") VALUES (@" + string.Join(", @", Colunas) +
+                ") RETURNING id, serie, carta_porte", leitor => new clsCartas_Porte { ID = leitor.GetGuid(0).ToString(), Serie = leitor.GetString(1), Carta_Porte = leitor.GetInt32(2) },
+                Colunas.SelectMany((coluna, i) => new[] { coluna, valores[i] }).ToArray()).Single();
+            cp.ID = criada.ID;
+            cp.Serie = criada.Serie;
+            cp.Carta_Porte = criada.Carta_Porte;
+
+            for (int i = 0; i < cp.Pacotes.Count; i++)
+                bllBase.Executar("INSERT INTO cartas_porte_pacotes VALUES (@id::uuid, @pacote, @descricao, @peso, @comprimento, @largura, @altura)",
+                    "id", cp.ID, "pacote", i + 1, "descricao", cp.Pacotes[i].Descricao, "peso", cp.Pacotes[i].Peso,
+                    "comprimento", cp.Pacotes[i].Comprimento, "largura", cp.Pacotes[i].Largura, "altura", cp.Pacotes[i].Altura);
+        }
+
+        /// <summary>
+        /// Anula a carta de porte aberta do cliente, pelo ID ou pelo número (série + carta de porte).
+        /// </summary>
+        public static void AnularCPCliente(Guid? id, string numero, string cliente)
+        {
+            if (bllBase.Executar("UPDATE cartas_porte SET estado = 'Anulada' WHERE lower(cliente) = lower(@cliente) AND estado = 'Aberta' AND " +
+                "(id = @id OR serie || carta_porte = @numero)", "cliente", cliente, "id", id, "numero", numero) == 0)
+                throw new Exception("A carta de porte não foi encontrada ou já não pode ser anulada!");
+        }
+
+        public static List<CartaPorteReferencia> getClienteReferenciaCartasPorte(string cliente, List<string> referencias)
+        {
+            return bllBase.Lista("SELECT referenciacliente, serie || carta_porte FROM cartas_porte WHERE lower(cliente) = lower(@cliente) AND estado <> 'Anulada' " +
+                "AND referenciacliente = ANY(@referencias) ORDER BY referenciacliente, data", leitor => new CartaPorteReferencia
+                {
+                    Referencia = leitor.GetString(0),
+                    Numero = leitor.GetString(1)
+                }, "cliente", cliente, "referencias", referencias.ToArray());
+        }
         public static List<clsEtiqueta> Carta_Porte_Etiqueta_ID(string id, TipoEtiqueta formato, int posicao) { throw new NotImplementedException(); }
         public static List<clsEtiqueta> Carta_Porte_Etiqueta(string cliente, int cartaPorte, string serie, TipoEtiqueta formato, int posicao) { throw new NotImplementedException(); }
         public static void Fechar_Dia(string cliente, string utilizador) { throw new NotImplementedException(); }

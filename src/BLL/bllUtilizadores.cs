@@ -25,6 +25,9 @@ namespace BLL
                 Pais = bllBase.Texto(leitor, "pais"),
                 Filial = bllBase.Texto(leitor, "filial"),
                 FilialExterna = (bool)leitor["filialexterna"],
+                Entidade = leitor["entidade"] as Guid?,
+                ConverterInterno = (bool)leitor["converterinterno"],
+                RecolhaBrarotra = (bool)leitor["recolhabrarotra"],
                 DataLogin = leitor["datalogin"] == DBNull.Value ? DateTime.MinValue : (DateTime)leitor["datalogin"]
             };
         }
@@ -39,9 +42,12 @@ namespace BLL
                 Ler, "username", username, "hash", hash).FirstOrDefault();
         }
 
+        /// <summary>
+        /// Login de um cliente de envios massivos, que chega com a password em claro.
+        /// </summary>
         public static clsUtilizadores LoginExternoMassivo(string username, string password, string aplicacao, string versao)
         {
-            throw new NotImplementedException();
+            return LoginExterno(username, Integration.WebService.gestUsers.Hash(password, "SHA1"), aplicacao, versao);
         }
 
         /// <summary>
@@ -54,14 +60,24 @@ namespace BLL
                 "cargo", cargo, "filial", filial);
         }
 
+        /// <summary>
+        /// O utilizador com os seus serviços ativos.
+        /// </summary>
         public static clsUtilizadores FichaCompleta(string username)
         {
-            throw new NotImplementedException();
+            clsUtilizadores utilizador = bllBase.Lista("SELECT * FROM utilizadores WHERE lower(username) = lower(@username)", Ler, "username", username).Single();
+            utilizador.Servicos = bllServicos.Lista("SELECT s.* FROM servicos s JOIN utilizadores_servicos us ON us.servico = s.servico " +
+                "WHERE lower(us.username) = lower(@username) AND us.ativo ORDER BY s.servico", "username", username);
+            return utilizador;
         }
 
-        public static object ValidarTermosAlertasAtivosClienteAceites(string cliente)
+        /// <summary>
+        /// O primeiro alerta ativo que o cliente ainda não aceitou; null quando não há nenhum.
+        /// </summary>
+        public static string ValidarTermosAlertasAtivosClienteAceites(string cliente)
         {
-            throw new NotImplementedException();
+            return bllBase.Lista("SELECT texto FROM alertas a WHERE ativo AND NOT EXISTS (SELECT 1 FROM alertas_aceites WHERE alerta = a.id AND " +
+                "lower(cliente) = lower(@cliente)) ORDER BY id LIMIT 1", leitor => leitor.GetString(0), "cliente", cliente).FirstOrDefault();
         }
     }
 }

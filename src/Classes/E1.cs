@@ -28,5 +28,7 @@ namespace E1.Classes
 
     public class CartaPorteReferencia
     {
+        public string Referencia { get; set; }
+        public string Numero { get; set; }
     }
 }
