@@ -803,8 +803,8 @@ namespace Integration.WebService
             }
             catch (Exception ex)
             {
-                ret.State = States.NOK;
-                ret.Message = ex.Message;
+                returnfinal.State = States.NOK;
+                returnfinal.Message = ex.Message;
             }
 
             return returnfinal;

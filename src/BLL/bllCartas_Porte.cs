@@ -57,10 +57,69 @@ namespace BLL
                     Numero = leitor.GetString(1)
                 }, "cliente", cliente, "referencias", referencias.ToArray());
         }
-        public static List<clsEtiqueta> Carta_Porte_Etiqueta_ID(string id, TipoEtiqueta formato, int posicao) { throw new NotImplementedException(); }
-        public static List<clsEtiqueta> Carta_Porte_Etiqueta(string cliente, int cartaPorte, string serie, TipoEtiqueta formato, int posicao) { throw new NotImplementedException(); }
-        public static void Fechar_Dia(string cliente, string utilizador) { throw new NotImplementedException(); }
-        public static clsEtiqueta FechoDiaReport(DateTime dia, clsUtilizadores utilizador) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Etiquetas (uma por pacote; só a do pacote dado quando pacote não é 0) das cartas de porte da condição; null quando não há nenhuma.
+        /// </summary>
+        private static List<clsEtiqueta> Etiquetas(string condicao, int pacote, params object[] parametros)
+        {
+            List<clsEtiqueta> etiquetas = bllBase.Lista("SELECT cp.*, p.pacote, p.peso, (SELECT count(*) FROM cartas_porte_pacotes WHERE carta_porte = cp.id) AS pacotes " +
+                "FROM cartas_porte cp JOIN cartas_porte_pacotes p ON p.carta_porte = cp.id WHERE " + condicao + " AND (@pacote = 0 OR p.pacote = @pacote) ORDER BY p.pacote",
+                leitor => new clsEtiqueta
+                {
+                    Format = TipoEtiqueta.PDF,
+                    File = Pdf.Documento(new[]
+                    {
+                        "Carta de porte " + leitor["serie"] + leitor["carta_porte"],
+                        "Serviço: " + leitor["servico"],
+                        "Pacote " + leitor["pacote"] + " de " + leitor["pacotes"] + " - " + leitor["peso"] + " kg",
+                        "",
+                        "Remetente: " + leitor["nomeremetente"],
+                        leitor["morada1remetente"] + " " + leitor["morada2remetente"],
+                        leitor["codigopostalremetente"] + " " + leitor["cidaderemetente"] + " " + leitor["paisremetente"],
+                        "",
+                        "Destinatário: " + leitor["nomedestinatario"],
+                        leitor["morada1destinatario"] + " " + leitor["morada2destinatario"],
+                        leitor["codigopostaldestinatario"] + " " + leitor["cidadedestinatario"] + " " + leitor["paisdestinatario"],
+                        "Referência: " + leitor["referenciacliente"]
+                    }, 100, 150)
+                }, parametros.Concat(new object[] { "pacote", pacote }).ToArray());
+            return etiquetas.Count == 0 ? null : etiquetas;
+        }
+
+        public static List<clsEtiqueta> Carta_Porte_Etiqueta_ID(string id, TipoEtiqueta formato, int posicao)
+        {
+            return Etiquetas("cp.id = @id::uuid", posicao, "id", id);
+        }
+
+        public static List<clsEtiqueta> Carta_Porte_Etiqueta(string cliente, int cartaPorte, string serie, TipoEtiqueta formato, int posicao)
+        {
+            return Etiquetas("lower(cp.cliente) = lower(@cliente) AND cp.carta_porte = @carta_porte AND cp.serie = @serie", posicao,
+                "cliente", cliente, "carta_porte", cartaPorte, "serie", serie);
+        }
+
+        /// <summary>
+        /// Fecha as cartas de porte abertas de hoje do cliente.
+        /// </summary>
+        public static void Fechar_Dia(string cliente, string utilizador)
+        {
+            bllBase.Executar("UPDATE cartas_porte SET estado = 'Fechada' WHERE lower(cliente) = lower(@cliente) AND estado = 'Aberta' AND data::date = current_date",
+                "cliente", cliente);
+        }
+
+        /// <summary>
+        /// Relatório em PDF das cartas de porte (não anuladas) do cliente nesse dia.
+        /// </summary>
+        public static clsEtiqueta FechoDiaReport(DateTime dia, clsUtilizadores utilizador)
+        {
+            List<string> linhas = new List<string> { "Fecho do dia " + dia.ToString("dd/MM/yyyy") + " - " + utilizador.Username + " " + utilizador.Nome };
+            linhas.AddRange(bllBase.Lista("SELECT cp.*, (SELECT count(*) FROM cartas_porte_pacotes WHERE carta_porte = cp.id) AS pacotes FROM cartas_porte cp " +
+                "WHERE lower(cliente) = lower(@cliente) AND data::date = @dia::date AND estado <> 'Anulada' ORDER BY carta_porte",
+                leitor => string.Format("{0}{1}  {2}  {3} {4} {5}  {6} vol.  {7} kg  {8}", leitor["serie"], leitor["carta_porte"], leitor["servico"],
+                    leitor["nomedestinatario"], leitor["codigopostaldestinatario"], leitor["paisdestinatario"], leitor["pacotes"], leitor["kgs"], leitor["estado"]),
+                "cliente", utilizador.Username, "dia", dia));
+            linhas.Add("Total: " + (linhas.Count - 1) + " cartas de porte");
+            return new clsEtiqueta { Format = TipoEtiqueta.PDF, File = Pdf.Documento(linhas, 210, 297) };
+        }
 
         /// <summary>
         /// Clientes da filial com cartas de porte do dia, de serviços da empresa, ainda por verificar (e quantas).
