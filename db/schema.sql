@@ -277,3 +277,60 @@ CREATE TABLE alertas_aceites (
     cliente text NOT NULL,
     PRIMARY KEY (alerta, cliente)
 );
+
+CREATE TABLE cartas_porte_estados (
+    carta_porte   uuid NOT NULL REFERENCES cartas_porte,
+    estado        text NOT NULL,
+    observacoes   text,
+    data          timestamp NOT NULL,
+    prova_entrega text                       -- URL da imagem da prova de entrega (POD)
+);
+
+-- Documentos devolvidos (DAC) das cartas de porte.
+CREATE TABLE cartas_porte_dacs (
+    carta_porte uuid NOT NULL REFERENCES cartas_porte,
+    url         text NOT NULL,
+    data        timestamp NOT NULL
+);
+
+-- Pedidos de expedição recebidos dos parceiros (SysaBex.Criar).
+CREATE TABLE pedidos_carta_porte (
+    id                 serial PRIMARY KEY,
+    cliente            text,
+    cartaporte         text,
+    referencia         text,
+    servico            text,
+    moradaremetente    jsonb,
+    moradadestinatario jsonb,
+    cod                numeric(12,2) NOT NULL,
+    dac                boolean NOT NULL,
+    observacoes        text,
+    tipopacote         text,
+    descricaovolumes   text,
+    ncaixas            smallint NOT NULL,
+    pesototal          numeric(12,3) NOT NULL,
+    comprimento        numeric(12,2) NOT NULL,
+    largura            numeric(12,2) NOT NULL,
+    altura             numeric(12,2) NOT NULL,
+    data               timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE routing (
+    pais         text,
+    codigopostal text NOT NULL,
+    routecode    text NOT NULL,
+    data         timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE agencias (
+    agencia text PRIMARY KEY,
+    nome    text,
+    rota    text,
+    data    timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE codigos_postais_agencias (
+    codigopostal text NOT NULL,
+    agencia      text NOT NULL,
+    data         timestamp NOT NULL DEFAULT now()
+);

@@ -143,10 +143,57 @@ namespace BLL
                 "largura", auditoria.Largura, "operador", auditoria.Operador);
         }
 
-        public static List<clsCP_Estados> ListaAtualizacaoEstados(string cliente, DateTime data) { throw new NotImplementedException(); }
-        public static List<ItemURL> ListaAtualizacaoPODs(string cliente, DateTime data) { throw new NotImplementedException(); }
-        public static List<ItemURL> ListaAtualizacaoDACs(string cliente, DateTime data) { throw new NotImplementedException(); }
-        public static List<clsCP_Estados> TrackingClienteReferencia(string cliente, string referencia) { throw new NotImplementedException(); }
-        public static List<clsCP_Estados> TrackingClienteAWB(string cliente, string awb) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Estados das cartas de porte do cliente que cumprem a condição, por ordem de data.
+        /// </summary>
+        private static List<clsCP_Estados> Estados(string condicao, params object[] parametros)
+        {
+            return bllBase.Lista("SELECT cp.serie, cp.carta_porte, e.* FROM cartas_porte_estados e JOIN cartas_porte cp ON cp.id = e.carta_porte " +
+                "WHERE lower(cp.cliente) = lower(@cliente) AND " + condicao + " ORDER BY e.data", leitor => new clsCP_Estados
+                {
+                    Serie = bllBase.Texto(leitor, "serie"),
+                    Carta_Porte = (int)leitor["carta_porte"],
+                    Estado = bllBase.Texto(leitor, "estado"),
+                    Observacoes = bllBase.Texto(leitor, "observacoes"),
+                    Data = (DateTime)leitor["data"],
+                    Prova_Entrega = bllBase.Texto(leitor, "prova_entrega")
+                }, parametros);
+        }
+
+        private static List<ItemURL> URLs(string sql, string cliente, DateTime data)
+        {
+            return bllBase.Lista(sql, leitor => new ItemURL { CartaPorte = leitor.GetString(0), URL = leitor.GetString(1), Data = leitor.GetDateTime(2) },
+                "cliente", cliente, "data", data);
+        }
+
+        public static List<clsCP_Estados> ListaAtualizacaoEstados(string cliente, DateTime data)
+        {
+            return Estados("e.data >= @data", "cliente", cliente, "data", data);
+        }
+
+        /// <summary>
+        /// Provas de entrega (a imagem guardada com o estado) do cliente desde a data.
+        /// </summary>
+        public static List<ItemURL> ListaAtualizacaoPODs(string cliente, DateTime data)
+        {
+            return URLs("SELECT cp.serie || cp.carta_porte, e.prova_entrega, e.data FROM cartas_porte_estados e JOIN cartas_porte cp ON cp.id = e.carta_porte " +
+                "WHERE lower(cp.cliente) = lower(@cliente) AND e.prova_entrega IS NOT NULL AND e.data >= @data ORDER BY e.data", cliente, data);
+        }
+
+        public static List<ItemURL> ListaAtualizacaoDACs(string cliente, DateTime data)
+        {
+            return URLs("SELECT cp.serie || cp.carta_porte, d.url, d.data FROM cartas_porte_dacs d JOIN cartas_porte cp ON cp.id = d.carta_porte " +
+                "WHERE lower(cp.cliente) = lower(@cliente) AND d.data >= @data ORDER BY d.data", cliente, data);
+        }
+
+        public static List<clsCP_Estados> TrackingClienteReferencia(string cliente, string referencia)
+        {
+            return Estados("cp.referenciacliente = @referencia", "cliente", cliente, "referencia", referencia);
+        }
+
+        public static List<clsCP_Estados> TrackingClienteAWB(string cliente, string awb)
+        {
+            return Estados("cp.serie || cp.carta_porte = @awb", "cliente", cliente, "awb", awb);
+        }
     }
 }
