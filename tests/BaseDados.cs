@@ -26,14 +26,7 @@ namespace Integration.WebService.Tests
 
         public static void Executar(string sql, params object[] parametros)
         {
-            using (var ligacao = new NpgsqlConnection(bllBase.String_Ligacao))
-            {
-                ligacao.Open();
-                var comando = new NpgsqlCommand(sql, ligacao);
-                for (int i = 0; i < parametros.Length; i += 2)
-                    comando.Parameters.AddWithValue((string)parametros[i], parametros[i + 1] ?? DBNull.Value);
-                comando.ExecuteNonQuery();
-            }
+            Valor(sql, parametros);
         }
 
         public static object Valor(string sql, params object[] parametros)

@@ -12,10 +12,3 @@ namespace Transportes.Global.Common
         }
     }
 }
-
-namespace Integration.Fornecedores.UPS
-{
-    public class DropLocation
-    {
-    }
-}

@@ -1,0 +1,6 @@
+namespace Integration.Fornecedores.UPS
+{
+    public class DropLocation
+    {
+    }
+}
