@@ -152,6 +152,7 @@ namespace Integration.WebService
         public string Password;
         public DateTime? DataHoraPDA;
     }
+
     public class LoginReturn : Return
     {
         public Models.Utilizador User;
