@@ -26,20 +26,19 @@ namespace Integration.WebService.Tests
         }
 
         [Fact]
-        public void CriarEEtiqueta_UmPdfPorPacote()
+        public void CriarEEtiqueta_UmPdfComUmaPaginaPorPacote()
         {
             User user = ExpedicoesTests.Clientes();
             var criada = Criar(user, true);
-            Assert.Equal(2, criada.Etiquetas.Count);
-            Assert.All(criada.Etiquetas, e => Assert.Equal(1, Paginas(e.base64Label)));
+            Assert.Equal(2, Paginas(criada.Etiquetas.Single().base64Label));
             Assert.Equal(criada.Etiquetas[0].base64Label, criada.Etiqueta.base64Label);
 
             var label = new Label { Formato = TipoEtiqueta.PDF };
             var porID = servico.Etiqueta(new EtiquetaExpedicaoRequest { ID = criada.ID, Etiqueta = label, Utilizador = user });
-            Assert.Equal(2, porID.Etiquetas.Count);
+            Assert.Equal(2, Paginas(porID.Etiquetas.Single().base64Label));
             var massivo = servico.Etiqueta(new EtiquetaExpedicaoRequest { Numero = criada.Numero, Etiqueta = label, Utilizador = new User { Username = "UserMassivot_exp_cli", Password = BaseDados.Password } });
             Assert.Equal(TipoEtiqueta.PDF, massivo.Etiqueta.Formato);
-            Assert.Equal(2, massivo.Etiquetas.Count);
+            Assert.Equal(1, massivo.Etiquetas.Count);
 
             var outroCliente = servico.Etiqueta(new EtiquetaExpedicaoRequest { Numero = criada.Numero, Etiqueta = label, Utilizador = new User { Username = "t_exp_cli2", Password = BaseDados.Password } });
             Assert.Equal(States.NOK, outroCliente.State);
@@ -55,7 +54,7 @@ namespace Integration.WebService.Tests
 
             var juntas = servico.MultiplasEtiquetas(new EtiquetaMultiplasExpedicaoRequest { Numero = numeros, Etiqueta = label, Utilizador = user });
             Assert.Equal(States.Ok, juntas.State);
-            Assert.Equal(2, Paginas(juntas.pdf_base64));
+            Assert.Equal(4, Paginas(juntas.pdf_base64));
 
             var falha = servico.MultiplasEtiquetas(new EtiquetaMultiplasExpedicaoRequest { Numero = new List<string> { numeros[0], "99999999" }, Etiqueta = label, Utilizador = user });
             Assert.Equal(States.NOK, falha.State);

@@ -125,8 +125,9 @@ namespace Integration.WebService.Tests
 
             Assert.Equal("A carta de porte não foi encontrada ou já não pode ser anulada!",
                 servico.Anular(new PedidoAnulacaoRequest { ID = porID.ID, Utilizador = new User { Username = "t_exp_cli2", Password = BaseDados.Password } }).Message);
-            Assert.Equal(States.Ok, servico.Anular(new PedidoAnulacaoRequest { ID = porID.ID, Utilizador = user }).State);
-            Assert.Equal(States.Ok, servico.Anular(new PedidoAnulacaoRequest { Numero = porNumero.Numero, Utilizador = user }).State);
+            Assert.Equal(States.Ok, servico.Anular(new PedidoAnulacaoRequest { ID = porID.ID, Numero = porNumero.Numero, Utilizador = user }).State);
+            Assert.Equal("Aberta", Coluna("estado", porNumero.ID));
+            Assert.Equal(States.Ok, servico.Anular(new PedidoAnulacaoRequest { ID = Guid.Empty, Numero = porNumero.Numero, Utilizador = user }).State);
             Assert.Equal("Anulada", Coluna("estado", porID.ID));
             Assert.Equal("Anulada", Coluna("estado", porNumero.ID));
             Assert.Equal(States.NOK, servico.Anular(new PedidoAnulacaoRequest { ID = porID.ID, Utilizador = user }).State);
@@ -138,6 +139,11 @@ namespace Integration.WebService.Tests
         {
             User user = Clientes();
             var pedido = new ServicosExpedicaoRequest { CodigoPostalOrigem = "4000-001", PaisOrigem = "PT", CodigoPostalDestino = "1000-001", PaisDestino = "PT", Utilizador = user };
+            Assert.Equal(new[] { "FEMAINT-T", "T-NAC" }, servico.Servicos(pedido).Servicos.Select(s => s.servico));
+            pedido.CodigoPostalDestino = "9000-001";
+            Assert.Equal(new[] { "T-NAC" }, servico.Servicos(pedido).Servicos.Select(s => s.servico));
+            pedido.CodigoPostalDestino = "3600-001";
+            pedido.PaisDestino = "ES";
             Assert.Equal(new[] { "FEMAINT-T", "T-NAC" }, servico.Servicos(pedido).Servicos.Select(s => s.servico));
             pedido.PaisOrigem = "ES";
             Assert.Empty(servico.Servicos(pedido).Servicos);

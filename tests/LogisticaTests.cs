@@ -12,15 +12,16 @@ namespace Integration.WebService.Tests
 
         private static void Armazem()
         {
-            BaseDados.Executar("DELETE FROM pedidos_expedicao_linhas WHERE localizador LIKE 'TL%'; DELETE FROM pedidos_expedicao WHERE cliente = 't_log_cli'; " +
+            BaseDados.Executar("DELETE FROM pedidos_expedicao_linhas WHERE localizador LIKE 'TL%'; DELETE FROM pedidos_expedicao WHERE cliente LIKE 't_log_%'; " +
                 "DELETE FROM caixas WHERE barcode LIKE 'TB%'; DELETE FROM packing_lists WHERE packinglist LIKE 'TP%'; " +
                 "INSERT INTO posicoes_logisticas VALUES ('T-1-1', 'Estante 1'), ('T-1-2', 'Estante 2') ON CONFLICT DO NOTHING; " +
                 "INSERT INTO packing_lists VALUES ('TP1'); " +
                 "INSERT INTO caixas (barcode, cliente, localizador, packinglist, estado, posicao) VALUES " +
                 "('TB1', 't_log_cli', 'TL1', 'TP1', 'Pendente', NULL), ('TB2', 't_log_cli', 'TL1', 'TP1', 'Pendente', NULL), ('TB3', 't_log_cli', 'TL2', NULL, 'Disponivel', 'T-1-2'); " +
                 "INSERT INTO pedidos_expedicao VALUES (900001, '11111111-0000-0000-0000-000000000001', 't_log_cli', 12345, false), " +
-                "(900002, '11111111-0000-0000-0000-000000000002', 't_log_cli', NULL, false), (900003, '11111111-0000-0000-0000-000000000003', 't_log_cli', NULL, true); " +
-                "INSERT INTO pedidos_expedicao_linhas (pedido, localizador) VALUES ('11111111-0000-0000-0000-000000000001', 'TL1'), ('11111111-0000-0000-0000-000000000002', 'TL2')");
+                "(900002, '11111111-0000-0000-0000-000000000002', 't_log_cli', NULL, false), (900003, '11111111-0000-0000-0000-000000000003', 't_log_cli', NULL, true), (900004, '11111111-0000-0000-0000-000000000004', 't_log_out', NULL, false); " +
+                "INSERT INTO pedidos_expedicao_linhas (pedido, localizador) VALUES ('11111111-0000-0000-0000-000000000001', 'TL1'), ('11111111-0000-0000-0000-000000000002', 'TL2'), " +
+                "('11111111-0000-0000-0000-000000000004', 'TL1'), ('11111111-0000-0000-0000-000000000001', 'TL1')");
         }
 
         [Fact]
@@ -55,11 +56,12 @@ namespace Integration.WebService.Tests
 
             Assert.Equal(States.Ok, servico.InserirCaixaBarcode(user, "TP1", "T-1-1", "TB1").State);
             Assert.Equal("Disponivel T-1-1", BaseDados.Valor("SELECT estado || ' ' || posicao FROM caixas WHERE barcode = 'TB1'"));
-            Assert.Equal("TB1", BaseDados.Valor("SELECT barcode FROM pedidos_expedicao_linhas WHERE localizador = 'TL1'"));
+            Assert.Equal("TB1", BaseDados.Valor("SELECT string_agg(barcode, ',') FROM pedidos_expedicao_linhas WHERE localizador = 'TL1'"));
 
             var pendente = servico.FinalizarPackingList(user, "TP1", "TB1");
             Assert.Equal("A packing list não pode ser finalizada: tem caixas por dar entrada ou a caixa não é sua!", pendente.Message);
             servico.InserirCaixaBarcode(user, "TP1", "T-1-1", "TB2");
+            Assert.Equal("TB1,-,TB2", BaseDados.Valor("SELECT string_agg(coalesce(barcode, '-'), ',' ORDER BY linha) FROM pedidos_expedicao_linhas WHERE localizador = 'TL1'"));
             Assert.Equal(States.Ok, servico.FinalizarPackingList(user, "TP1", "TB2").State);
             Assert.Equal("Fechada", BaseDados.Valor("SELECT estado FROM packing_lists WHERE packinglist = 'TP1'"));
 
@@ -81,9 +83,9 @@ namespace Integration.WebService.Tests
             Assert.Contains(empresas, e => e.empresa == "TE1" && e.nome == "Empresa Ativa");
             Assert.DoesNotContain(empresas, e => e.empresa == "TE2");
 
-            var sessao = servico.InserirSessaoPicagem(user, "TE1").sessao;
+            var sessao = servico.InserirSessaoPicagem(new User { Username = "T_LOG_PIC", Password = BaseDados.Password }, "TE1").sessao;
             Assert.Equal("t_filial_pic", sessao.Filial);
-            Assert.Contains(servico.ListaSessaoPicagem(user, "TE1").sessoes, s => s.ID == sessao.ID && s.Operador == "t_log_pic");
+            Assert.Contains(servico.ListaSessaoPicagem(user, "TE1").sessoes, s => s.ID == sessao.ID && s.Operador == "T_LOG_PIC");
             Assert.Equal("Empresa Inválida", servico.InserirSessaoPicagem(user, "").Message);
 
             var picagens = new List<Picagem>
@@ -102,9 +104,9 @@ namespace Integration.WebService.Tests
         {
             User user = BaseDados.Utilizador("t_log_ver", "Operador", "t_filial_ver");
             BaseDados.Utilizador("t_log_vcli", "Cliente", "t_filial_ver");
-            BaseDados.Executar("DELETE FROM cartas_porte WHERE cliente = 't_log_vcli'; INSERT INTO servicos (servico, empresa_servico) VALUES ('T-S1', 'TE1') ON CONFLICT DO NOTHING; " +
+            BaseDados.Executar("DELETE FROM cartas_porte WHERE lower(cliente) = 't_log_vcli'; INSERT INTO servicos (servico, empresa_servico) VALUES ('T-S1', 'TE1') ON CONFLICT DO NOTHING; " +
                 "INSERT INTO cartas_porte (serie, cliente, servico, verificada, data) VALUES ('T01', 't_log_vcli', 'T-S1', false, now()), " +
-                "('T01', 't_log_vcli', 'T-S1', false, now()), ('T01', 't_log_vcli', 'T-S1', true, now()), ('T01', 't_log_vcli', 'T-S1', false, now() - interval '2 days')");
+                "('T01', 'T_LOG_VCLI', 'T-S1', false, now()), ('T01', 't_log_vcli', 'T-S1', true, now()), ('T01', 't_log_vcli', 'T-S1', false, now() - interval '2 days')");
 
             var falta = servico.ListaEmFaltaVerificar(user, "TE1").CartasPorte.Single();
             Assert.Equal("t_log_vcli", falta.Cliente);

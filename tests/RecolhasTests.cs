@@ -56,7 +56,7 @@ namespace Integration.WebService.Tests
             BaseDados.Utilizador("t_rec_est2", "Estafeta");
             BaseDados.Executar("UPDATE recolhas SET estafeta = NULL WHERE estafeta LIKE 't_rec_est%'");
             var servico = new Recolhas();
-            string a = servico.MarcarRecolha(Pedido(cliente, "A")).PedidoRecolhaNumero;
+            string a = servico.MarcarRecolha(Pedido(new User { Username = "T_REC_CLI2", Password = BaseDados.Password }, "A")).PedidoRecolhaNumero;
             string b = servico.MarcarRecolha(Pedido(cliente, "B")).PedidoRecolhaNumero;
             string outra = servico.MarcarRecolha(Pedido(cliente, "C")).PedidoRecolhaNumero;
             BaseDados.Executar("UPDATE recolhas SET estafeta = 't_rec_est', dataultimaalteracao = '2026-01-01' WHERE recolha IN (@a, @b)", "a", a, "b", b);
@@ -79,8 +79,8 @@ namespace Integration.WebService.Tests
             Assert.Equal(DateTime.Today, ((DateTime)BaseDados.Valor("SELECT dataultimaalteracao FROM recolhas WHERE recolha = @a", "a", a)).Date);
             Assert.Equal("Dados inválidos", (string)Json(http.PutAsync("api/Recolhas", new StringContent("", Encoding.UTF8, "application/json")).Result)["Message"]);
 
-            Assert.Equal(0, (int)Json(http.PutAsJsonAsync("api/Recolhas/RegistarLeituras", new[] { a }).Result)["State"]);
-            Assert.Equal(true, BaseDados.Valor("SELECT estafetaleitura FROM recolhas WHERE recolha = @a", "a", a));
+            Assert.Equal(0, (int)Json(http.PutAsJsonAsync("api/Recolhas/RegistarLeituras", new[] { a, b }).Result)["State"]);
+            Assert.Equal("true 2026-01-01 00:00:00", BaseDados.Valor("SELECT estafetaleitura || ' ' || dataultimaalteracao FROM recolhas WHERE recolha = @b", "b", b));
 
             var transferencia = new { transferencias = new[] { new { Recolha = b, Estafeta = "t_rec_est2" } } };
             Assert.Equal(0, (int)Json(http.PutAsJsonAsync("api/Recolhas/RegistarTransferenciasEstafeta", transferencia).Result)["State"]);

@@ -35,7 +35,7 @@ namespace BLL
         public static void Inserir(SessaoPicagem sessao)
         {
             SessaoPicagem criada = bllBase.Lista("INSERT INTO sessoes_picagem (empresa, filial, operador) SELECT @empresa, " +
-                "(SELECT filial FROM utilizadores WHERE username = @operador), @operador RETURNING *", Ler, "empresa", sessao.Empresa, "operador", sessao.Operador).Single();
+                "(SELECT filial FROM utilizadores WHERE lower(username) = lower(@operador)), @operador RETURNING *", Ler, "empresa", sessao.Empresa, "operador", sessao.Operador).Single();
             sessao.ID = criada.ID;
             sessao.Filial = criada.Filial;
             sessao.Data = criada.Data;
@@ -144,14 +144,15 @@ namespace BLL.Logistica
         }
 
         /// <summary>
-        /// Entrada da caixa da packing list: Disponivel, na posição dada, e associada às linhas de picagem livres do seu localizador.
+        /// Entrada da caixa da packing list: Disponivel, na posição dada, e associada a uma linha de picagem livre do seu localizador (num pedido do seu cliente).
         /// </summary>
         public static void InserirCaixaBarcode(string packingList, string posicao, string barcode)
         {
             Alterar("UPDATE caixas SET estado = 'Disponivel', posicao = @posicao WHERE barcode = @barcode AND packinglist = @packinglist",
                 "packinglist", packingList, "posicao", posicao, "barcode", barcode);
-            bllBase.Executar("UPDATE pedidos_expedicao_linhas SET barcode = @barcode WHERE barcode IS NULL AND localizador = (SELECT localizador FROM caixas " +
-                "WHERE barcode = @barcode) AND NOT EXISTS (SELECT 1 FROM pedidos_expedicao_linhas WHERE barcode = @barcode)", "barcode", barcode);
+            bllBase.Executar("UPDATE pedidos_expedicao_linhas SET barcode = @barcode WHERE linha = (SELECT l.linha FROM pedidos_expedicao_linhas l " +
+                "JOIN pedidos_expedicao p ON p.id = l.pedido JOIN caixas c ON c.barcode = @barcode AND c.cliente = p.cliente AND c.localizador = l.localizador " +
+                "WHERE l.barcode IS NULL ORDER BY l.linha LIMIT 1) AND NOT EXISTS (SELECT 1 FROM pedidos_expedicao_linhas WHERE barcode = @barcode)", "barcode", barcode);
         }
 
         /// <summary>

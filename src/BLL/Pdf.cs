@@ -32,9 +32,9 @@ namespace BLL
         }
 
         /// <summary>
-        /// Um documento com as linhas dadas, a primeira em destaque, em páginas do tamanho dado (mm); continua noutra página quando a página enche.
+        /// Um documento em páginas do tamanho dado (mm): cada grupo de linhas começa numa página nova, com a primeira linha em destaque, e continua noutra página quando a página enche.
         /// </summary>
-        public static string Documento(IList<string> linhas, double largura, double altura)
+        public static string Documento(IEnumerable<IList<string>> grupos, double largura, double altura)
         {
             XFont titulo = new XFont("DejaVu Sans", 12, XFontStyleEx.Bold);
             XFont texto = new XFont("DejaVu Sans", 9);
@@ -43,20 +43,21 @@ namespace BLL
             {
                 XGraphics pagina = null;
                 double y = 0;
-                for (int i = 0; i < linhas.Count; i++)
-                {
-                    if (pagina == null || y > XUnit.FromMillimeter(altura - 10).Point)
+                foreach (IList<string> linhas in grupos)
+                    for (int i = 0; i < linhas.Count; i++)
                     {
-                        pagina?.Dispose();
-                        PdfPage nova = documento.AddPage();
-                        nova.Width = XUnit.FromMillimeter(largura);
-                        nova.Height = XUnit.FromMillimeter(altura);
-                        pagina = XGraphics.FromPdfPage(nova);
-                        y = XUnit.FromMillimeter(12).Point;
+                        if (i == 0 || y > XUnit.FromMillimeter(altura - 10).Point)
+                        {
+                            pagina?.Dispose();
+                            PdfPage nova = documento.AddPage();
+                            nova.Width = XUnit.FromMillimeter(largura);
+                            nova.Height = XUnit.FromMillimeter(altura);
+                            pagina = XGraphics.FromPdfPage(nova);
+                            y = XUnit.FromMillimeter(12).Point;
+                        }
+                        pagina.DrawString(linhas[i] ?? "", i == 0 ? titulo : texto, XBrushes.Black, XUnit.FromMillimeter(8).Point, y);
+                        y += i == 0 ? 20 : 13;
                     }
-                    pagina.DrawString(linhas[i] ?? "", i == 0 ? titulo : texto, XBrushes.Black, XUnit.FromMillimeter(8).Point, y);
-                    y += i == 0 ? 20 : 13;
-                }
                 pagina?.Dispose();
                 documento.Save(ficheiro, false);
                 return Convert.ToBase64String(ficheiro.ToArray());

@@ -9,7 +9,7 @@ namespace BLL
 {
     public static class Recolhas
     {
-        private const string Select = "SELECT r.*, u.nome AS clientenome FROM recolhas r LEFT JOIN utilizadores u ON u.username = r.cliente ";
+        private const string Select = "SELECT r.*, u.nome AS clientenome FROM recolhas r LEFT JOIN utilizadores u ON lower(u.username) = lower(r.cliente) ";
 
         private static Recolha Ler(NpgsqlDataReader leitor)
         {
@@ -102,7 +102,7 @@ namespace BLL
 
         public static void RegistarLeitura(List<string> recolhas)
         {
-            bllBase.Executar("UPDATE recolhas SET estafetaleitura = true, dataultimaalteracao = now() WHERE recolha = ANY(@recolhas)",
+            bllBase.Executar("UPDATE recolhas SET estafetaleitura = true WHERE recolha = ANY(@recolhas)",
                 "recolhas", recolhas.ToArray());
         }
     }

@@ -39,12 +39,12 @@ namespace BLL
         }
 
         /// <summary>
-        /// Anula a carta de porte aberta do cliente, pelo ID ou pelo número (série + carta de porte).
+        /// Anula a carta de porte aberta do cliente, pelo ID quando é dado, senão pelo número (série + carta de porte).
         /// </summary>
         public static void AnularCPCliente(Guid? id, string numero, string cliente)
         {
             if (bllBase.Executar("UPDATE cartas_porte SET estado = 'Anulada' WHERE lower(cliente) = lower(@cliente) AND estado = 'Aberta' AND " +
-                "(id = @id OR serie || carta_porte = @numero)", "cliente", cliente, "id", id, "numero", numero) == 0)
+                "(CASE WHEN @id::uuid IS NULL THEN serie || carta_porte = @numero ELSE id = @id END)", "cliente", cliente, "id", id == Guid.Empty ? null : id, "numero", numero) == 0)
                 throw new Exception("A carta de porte não foi encontrada ou já não pode ser anulada!");
         }
 
@@ -58,32 +58,28 @@ namespace BLL
                 }, "cliente", cliente, "referencias", referencias.ToArray());
         }
         /// <summary>
-        /// Etiquetas (uma por pacote; só a do pacote dado quando pacote não é 0) das cartas de porte da condição; null quando não há nenhuma.
+        /// Etiqueta das cartas de porte da condição: um PDF com uma página por pacote (só a do pacote dado quando pacote não é 0); null quando não há nenhuma.
         /// </summary>
         private static List<clsEtiqueta> Etiquetas(string condicao, int pacote, params object[] parametros)
         {
-            List<clsEtiqueta> etiquetas = bllBase.Lista("SELECT cp.*, p.pacote, p.peso, (SELECT count(*) FROM cartas_porte_pacotes WHERE carta_porte = cp.id) AS pacotes " +
+            List<string[]> paginas = bllBase.Lista("SELECT cp.*, p.pacote, p.peso, (SELECT count(*) FROM cartas_porte_pacotes WHERE carta_porte = cp.id) AS pacotes " +
                 "FROM cartas_porte cp JOIN cartas_porte_pacotes p ON p.carta_porte = cp.id WHERE " + condicao + " AND (@pacote = 0 OR p.pacote = @pacote) ORDER BY p.pacote",
-                leitor => new clsEtiqueta
+                leitor => new[]
                 {
-                    Format = TipoEtiqueta.PDF,
-                    File = Pdf.Documento(new[]
-                    {
-                        "Carta de porte " + leitor["serie"] + leitor["carta_porte"],
-                        "Serviço: " + leitor["servico"],
-                        "Pacote " + leitor["pacote"] + " de " + leitor["pacotes"] + " - " + leitor["peso"] + " kg",
-                        "",
-                        "Remetente: " + leitor["nomeremetente"],
-                        leitor["morada1remetente"] + " " + leitor["morada2remetente"],
-                        leitor["codigopostalremetente"] + " " + leitor["cidaderemetente"] + " " + leitor["paisremetente"],
-                        "",
-                        "Destinatário: " + leitor["nomedestinatario"],
-                        leitor["morada1destinatario"] + " " + leitor["morada2destinatario"],
-                        leitor["codigopostaldestinatario"] + " " + leitor["cidadedestinatario"] + " " + leitor["paisdestinatario"],
-                        "Referência: " + leitor["referenciacliente"]
-                    }, 100, 150)
+                    "Carta de porte " + leitor["serie"] + leitor["carta_porte"],
+                    "Serviço: " + leitor["servico"],
+                    "Pacote " + leitor["pacote"] + " de " + leitor["pacotes"] + " - " + leitor["peso"] + " kg",
+                    "",
+                    "Remetente: " + leitor["nomeremetente"],
+                    leitor["morada1remetente"] + " " + leitor["morada2remetente"],
+                    leitor["codigopostalremetente"] + " " + leitor["cidaderemetente"] + " " + leitor["paisremetente"],
+                    "",
+                    "Destinatário: " + leitor["nomedestinatario"],
+                    leitor["morada1destinatario"] + " " + leitor["morada2destinatario"],
+                    leitor["codigopostaldestinatario"] + " " + leitor["cidadedestinatario"] + " " + leitor["paisdestinatario"],
+                    "Referência: " + leitor["referenciacliente"]
                 }, parametros.Concat(new object[] { "pacote", pacote }).ToArray());
-            return etiquetas.Count == 0 ? null : etiquetas;
+            return paginas.Count == 0 ? null : new List<clsEtiqueta> { new clsEtiqueta { Format = TipoEtiqueta.PDF, File = Pdf.Documento(paginas, 100, 150) } };
         }
 
         public static List<clsEtiqueta> Carta_Porte_Etiqueta_ID(string id, TipoEtiqueta formato, int posicao)
@@ -118,7 +114,7 @@ namespace BLL
                     leitor["nomedestinatario"], leitor["codigopostaldestinatario"], leitor["paisdestinatario"], leitor["pacotes"], leitor["kgs"], leitor["estado"]),
                 "cliente", utilizador.Username, "dia", dia));
             linhas.Add("Total: " + (linhas.Count - 1) + " cartas de porte");
-            return new clsEtiqueta { Format = TipoEtiqueta.PDF, File = Pdf.Documento(linhas, 210, 297) };
+            return new clsEtiqueta { Format = TipoEtiqueta.PDF, File = Pdf.Documento(new[] { linhas }, 210, 297) };
         }
 
         /// <summary>
@@ -126,9 +122,9 @@ namespace BLL
         /// </summary>
         public static List<ClientesPorVerificar> Lista_Em_Falta_Verificar_2(string empresa, string filial, DateTime dia)
         {
-            return bllBase.Lista("SELECT cp.cliente, u.nome, count(*)::int AS cartasporte FROM cartas_porte cp JOIN utilizadores u ON u.username = cp.cliente " +
+            return bllBase.Lista("SELECT u.username AS cliente, u.nome, count(*)::int AS cartasporte FROM cartas_porte cp JOIN utilizadores u ON lower(u.username) = lower(cp.cliente) " +
                 "JOIN servicos s ON s.servico = cp.servico WHERE s.empresa_servico = @empresa AND u.filial = @filial AND cp.data::date = @dia::date " +
-                "AND NOT cp.verificada AND cp.estado <> 'Anulada' GROUP BY cp.cliente, u.nome ORDER BY cp.cliente", leitor => new ClientesPorVerificar
+                "AND NOT cp.verificada AND cp.estado <> 'Anulada' GROUP BY u.username, u.nome ORDER BY u.username", leitor => new ClientesPorVerificar
                 {
                     Cliente = bllBase.Texto(leitor, "cliente"),
                     Nome = bllBase.Texto(leitor, "nome"),
