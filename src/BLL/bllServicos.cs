@@ -54,17 +54,14 @@ namespace BLL
         }
 
         /// <summary>
-        /// Serviços ativos do cliente entre os países de origem e destino (um serviço sem país serve qualquer um).
-        /// </summary>
-        /// <summary>
-        /// Serviços ativos do cliente entre os países; um serviço FEMAINT só onde o Criar o aceita entre os códigos postais.
+        /// Serviços ativos do cliente entre os países de origem e destino (um serviço sem país serve qualquer um); um serviço FEMAINT só onde
+        /// o Criar o aceita entre os códigos postais.
         /// </summary>
         public static List<clsServicos> ServicosPaisCodigoPostal(string paisOrigem, string paisDestino, string cliente, string codigoPostalOrigem, string codigoPostalDestino, string filtro)
         {
             clsUtilizadores utilizador = bllUtilizadores.FichaCompleta(cliente);
-            bool interno = paisDestino == "PT" && paisOrigem == "PT" && Expedicoes.checkIntern(codigoPostalDestino) && Expedicoes.checkIntern(codigoPostalOrigem) &&
-                utilizador.ConverterInterno && utilizador.RecolhaBrarotra || paisOrigem == "PT" && Expedicoes.checkIntern(codigoPostalOrigem) &&
-                Expedicoes.checkInternRotaES(codigoPostalDestino) && utilizador.ConverterInterno && utilizador.RecolhaBrarotra && utilizador.Filial == "sede";
+            bool interno = utilizador.ConverterInterno && utilizador.RecolhaBrarotra && paisOrigem == "PT" && Expedicoes.checkIntern(codigoPostalOrigem) &&
+                (paisDestino == "PT" && Expedicoes.checkIntern(codigoPostalDestino) || Expedicoes.checkInternRotaES(codigoPostalDestino) && utilizador.Filial == "sede");
             return Lista("SELECT s.* FROM servicos s JOIN utilizadores_servicos us ON us.servico = s.servico WHERE lower(us.username) = lower(@cliente) AND us.ativo " +
                 "AND coalesce(s.paisorigem, @origem) = @origem AND coalesce(s.paisdestino, @destino) = @destino ORDER BY s.servico",
                 "cliente", cliente, "origem", paisOrigem, "destino", paisDestino).Where(s => interno || !s.Servico.ToUpper().StartsWith("FEMAINT")).ToList();
