@@ -20,10 +20,9 @@ namespace Integration.WebService
         /// </summary>
         public string cartaporte { get; set; }
         /// <summary>
-        /// Número gerado pelo sistema da CTT-Expresoss com série e número da carta de porte juntos
-        /// Referencia   : 51905190512 (Série 519 + Carta de Porte)
-        /// Tamanho mínimo/máximo: 12 carateres
-        /// Formato: alfanumérico
+        /// Número da carta de porte, sem a série (a Serie vem à parte; o número completo é série + carta de porte)
+        /// Referencia   : 10000 (Série 001 + Carta de Porte 10000 = 00110000)
+        /// Formato: Numérico, 5 dígitos
         /// Campo Obrigatório
         /// </summary>
         public int Carta_Porte { get; set; }

@@ -330,7 +330,7 @@ namespace Integration.WebService
 
                 bllCartas_Porte.Inserir(item, TipoEtiqueta.PDF);
 
-                if (lstvol.Count > 0 && ExisteServicoVolumetria == true)
+                if (ExisteServicoVolumetria == true)
                 {
                     decimal peso_volumetrico = 0;
                     decimal peso_volumetrico_calculo = default(decimal);
@@ -504,7 +504,7 @@ namespace Integration.WebService
                 }
                 
                 
-                if (PaisDestino == "PT" && PaisOrigem == "PT" && checkIntern(CodigoPostaldestinatario) && utilizador.ConverterInterno && utilizador.RecolhaBrarotra && servico.Empresa_Servico != "RED")
+                if (PaisDestino == "PT" && PaisOrigem == "PT" && checkIntern(CodigoPostaldestinatario) && checkIntern(CodigoPostalRemetente) && utilizador.ConverterInterno && utilizador.RecolhaBrarotra && servico.Empresa_Servico != "RED")
                 {
                     ExisteServicoVolumetria = true;
 
@@ -539,7 +539,7 @@ namespace Integration.WebService
                     }
                 }
 
-                if (PaisOrigem == "PT" && checkInternRotaES(CodigoPostaldestinatario) && utilizador.ConverterInterno && utilizador.RecolhaBrarotra && utilizador.Filial == "sede" && servico.Empresa_Servico != "RED")
+                if (PaisOrigem == "PT" && checkIntern(CodigoPostalRemetente) && checkInternRotaES(CodigoPostaldestinatario) && utilizador.ConverterInterno && utilizador.RecolhaBrarotra && utilizador.Filial == "sede" && servico.Empresa_Servico != "RED")
                 {
                     ExisteServicoVolumetria = true;
 
@@ -576,18 +576,19 @@ namespace Integration.WebService
 
                 bllCartas_Porte.Inserir(item, TipoEtiqueta.PDF);
 
-                if (lstvol.Count > 0 && ExisteServicoVolumetria == true)
+                if (ExisteServicoVolumetria == true)
                 {
                     decimal peso_volumetrico = 0;
                     decimal peso_volumetrico_calculo = default(decimal);
                     decimal peso_volumetrico_temp = default(decimal);
-                    peso_volumetrico_calculo = Pedido.Expedicao.Altura * Pedido.Expedicao.Largura * Pedido.Expedicao.Comprimento;
-                    peso_volumetrico_temp = peso_volumetrico_calculo * valorVolume * Pedido.Expedicao.NCaixas;
+                    peso_volumetrico_calculo = Pedido.Expedicao.Pacote.Sum(x => x.Altura * x.Largura * x.Comprimento * x.NCaixas);
+                    peso_volumetrico_temp = peso_volumetrico_calculo * valorVolume;
+                    decimal peso_total = Pedido.Expedicao.Pacote.Sum(x => x.PesoTotal);
 
-                    if (peso_volumetrico_temp > Pedido.Expedicao.PesoTotal)
+                    if (peso_volumetrico_temp > peso_total)
                         peso_volumetrico = peso_volumetrico_temp;
                     else
-                        peso_volumetrico = Pedido.Expedicao.PesoTotal;
+                        peso_volumetrico = peso_total;
 
                     /*******************************/
                     /*Atualizar Peso em CP*/
@@ -739,7 +740,7 @@ namespace Integration.WebService
                     
                     try
                     {
-                        File.WriteAllBytes(localAddress + Etiqueta.Numero[i] + ".pdf", System.Convert.FromBase64String(ret.Etiqueta.base64Label));
+                        File.WriteAllBytes(localAddress + Path.GetFileName(Etiqueta.Numero[i] + ".pdf"), System.Convert.FromBase64String(ret.Etiqueta.base64Label));
                     }
                     catch (Exception ex)
                     {
@@ -752,12 +753,12 @@ namespace Integration.WebService
                 List<string> caminhos = new List<string>();
                 for (int i = 0; i < Etiqueta.Numero.Count; i++)
                 {
-                    string nomeficheiro = Etiqueta.Numero[i] + ".pdf";
+                    string nomeficheiro = Path.GetFileName(Etiqueta.Numero[i] + ".pdf");
                     caminhos.Add(localAddress + nomeficheiro);
                 }
 
                 string[] inputPdfPath = caminhos.ToArray();
-                string outputPdfPath = Etiqueta.Numero[0] + "_" + Etiqueta.Numero[Etiqueta.Numero.Count-1] + ".pdf";
+                string outputPdfPath = Path.GetFileName(Etiqueta.Numero[0] + "_" + Etiqueta.Numero[Etiqueta.Numero.Count-1] + ".pdf");
 
                 PdfDocument outPdf = new PdfDocument();
 

@@ -15,6 +15,9 @@ namespace Integration.WebService
     public class gestUsers
     {
         public static List<clsUtilizadores> ListaUtilizadores;
+        /// <summary>Minutos durante os quais um login da cache vale sem ser validado de novo na base de dados.</summary>
+        private const int MinutosCache = 5;
+        private static readonly object Bloqueio = new object();
 
         public static string Hash(string Texto, string Tipo)
         {
@@ -35,10 +38,13 @@ namespace Integration.WebService
                 throw new Exception("Utilizador não especificado");
             if (string.IsNullOrEmpty(user.Username) || string.IsNullOrEmpty(user.Password))
                 throw new Exception("Dados indicados inválidos");
-            if (ListaUtilizadores == null)
-                ListaUtilizadores = new List<clsUtilizadores>();
+            lock (Bloqueio)
+            {
+                if (ListaUtilizadores == null)
+                    ListaUtilizadores = new List<clsUtilizadores>();
 
-            utilizador = ListaUtilizadores.Where(x => x.Username.ToLower() == user.Username.ToLower() && x.Password == user.Password).FirstOrDefault();
+                utilizador = ListaUtilizadores.Where(x => x.Username.ToLower() == user.Username.ToLower() && x.Password == user.Password && x.DataLogin > DateTime.Now.AddMinutes(-MinutosCache)).FirstOrDefault();
+            }
             if (utilizador == null)
             {
                 LoggingHelper.Information($"A fazer login: {user.Username}", LoggingCategoryType.Audit);
@@ -47,7 +53,11 @@ namespace Integration.WebService
                     throw new Exception("Utilizador inválido");
                 LoggingHelper.Information($"Login efetuado com sucesso: {user.Username}", LoggingCategoryType.Audit);
                 utilizador.Password = user.Password;
-                ListaUtilizadores.Add(utilizador);
+                lock (Bloqueio)
+                {
+                    ListaUtilizadores.RemoveAll(x => x.Username.ToLower() == user.Username.ToLower());
+                    ListaUtilizadores.Add(utilizador);
+                }
             }
             else
                 LoggingHelper.Information($"O utilizador {user.Username} já existia", LoggingCategoryType.Audit);
@@ -62,10 +72,13 @@ namespace Integration.WebService
                 throw new Exception("Utilizador não especificado");
             if (string.IsNullOrEmpty(user.Username) || string.IsNullOrEmpty(user.Password))
                 throw new Exception("Dados indicados inválidos");
-            if (ListaUtilizadores == null)
-                ListaUtilizadores = new List<clsUtilizadores>();
+            lock (Bloqueio)
+            {
+                if (ListaUtilizadores == null)
+                    ListaUtilizadores = new List<clsUtilizadores>();
 
-            utilizador = ListaUtilizadores.Where(x => x.Username.ToLower() == user.Username.ToLower() && x.Password == user.Password).FirstOrDefault();
+                utilizador = ListaUtilizadores.Where(x => x.Username.ToLower() == user.Username.ToLower() && x.Password == user.Password && x.DataLogin > DateTime.Now.AddMinutes(-MinutosCache)).FirstOrDefault();
+            }
             if (utilizador == null)
             {
                 LoggingHelper.Information($"A fazer login: {user.Username}", LoggingCategoryType.Audit);
@@ -74,7 +87,11 @@ namespace Integration.WebService
                     throw new Exception("Utilizador inválido");
                 LoggingHelper.Information($"Login efetuado com sucesso: {user.Username}", LoggingCategoryType.Audit);
                 utilizador.Password = user.Password;
-                ListaUtilizadores.Add(utilizador);
+                lock (Bloqueio)
+                {
+                    ListaUtilizadores.RemoveAll(x => x.Username.ToLower() == user.Username.ToLower());
+                    ListaUtilizadores.Add(utilizador);
+                }
             }
             else
                 LoggingHelper.Information($"O utilizador {user.Username} já existia", LoggingCategoryType.Audit);

@@ -71,8 +71,7 @@ namespace Integration.WebService.Tests
             Assert.Equal(24m, BaseDados.Valor("SELECT sum(peso) FROM cartas_porte_pacotes WHERE carta_porte = @id", "id", comFator));
 
             var semFator = servico.Criar(Pedido(new User { Username = "t_exp_cli2", Password = BaseDados.Password })).ID;
-            Assert.Equal("T-INT T-NAC 10.000", Coluna("servico || ' ' || servicofaturacao || ' ' || kgs", semFator));
-            Assert.Equal(DBNull.Value, Coluna("valorvolumetria", semFator));
+            Assert.Equal("T-INT T-NAC 36.000 0.0003", Coluna("servico || ' ' || servicofaturacao || ' ' || kgs || ' ' || valorvolumetria", semFator));
         }
 
         [Fact]
@@ -101,19 +100,26 @@ namespace Integration.WebService.Tests
         }
 
         [Fact]
-        public void CriarMassivo_UmPacotePorEntrada()
+        public void CriarMassivo_UmPacotePorEntradaEPesoVolumetricoPelosPacotes()
         {
             User user = Clientes();
             var pedido = Pedido(user, codigoPostalDestino: "28001", pais: "ES");
             pedido.Expedicao.Pacote = new List<Pacote>
             {
-                new Pacote { PesoTotal = 6, NCaixas = 2, Altura = 1, Largura = 1, Comprimento = 1, DescricaoVolumes = "A" },
-                new Pacote { PesoTotal = 4, NCaixas = 1, Altura = 2, Largura = 2, Comprimento = 2, DescricaoVolumes = "B" }
+                new Pacote { PesoTotal = 6, NCaixas = 2, Altura = 50, Largura = 50, Comprimento = 50, DescricaoVolumes = "A" },
+                new Pacote { PesoTotal = 4, NCaixas = 1, Altura = 10, Largura = 10, Comprimento = 10, DescricaoVolumes = "B" }
             };
 
             var criada = servico.CriarMassivo(pedido);
             Assert.Equal(States.Ok, criada.State);
             Assert.Equal("A 3.000,B 4.000", BaseDados.Valor("SELECT string_agg(descricao || ' ' || peso, ',' ORDER BY pacote) FROM cartas_porte_pacotes WHERE carta_porte = @id", "id", criada.ID));
+
+            pedido.Expedicao.MoradaDestinatario = new Morada { Nome = "Livraria", CodigoPostal = "1000-001", Pais = "PT" };
+            var interna = servico.CriarMassivo(pedido).ID;
+            Assert.Equal("T-INT 50.200 25.100", Coluna("servico || ' ' || kgs || ' ' || (SELECT max(peso) FROM cartas_porte_pacotes WHERE carta_porte = cartas_porte.id)", interna));
+
+            pedido.Expedicao.MoradaRemetente.CodigoPostal = "9000-001";
+            Assert.Equal("T-NAC 7.000", Coluna("servico || ' ' || kgs", servico.CriarMassivo(pedido).ID));
         }
 
         [Fact]

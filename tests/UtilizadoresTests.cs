@@ -10,7 +10,7 @@ namespace Integration.WebService.Tests
     public class UtilizadoresTests
     {
         [Fact]
-        public void Login_ValidaNaBaseDadosEDepoisNaCache()
+        public void Login_ValidaNaBaseDadosEDepoisNaCacheAteExpirar()
         {
             User user = BaseDados.Utilizador("t_login");
             var servico = new Logistics();
@@ -18,6 +18,8 @@ namespace Integration.WebService.Tests
             Assert.Equal(States.Ok, servico.Login(new User { Username = "T_LOGIN", Password = BaseDados.Password }).State);
             BaseDados.Executar("DELETE FROM utilizadores WHERE username = 't_login'");
             Assert.Equal(States.Ok, servico.Login(user).State);
+            gestUsers.ListaUtilizadores.ForEach(x => x.DataLogin = DateTime.Now.AddMinutes(-6));
+            Assert.Equal("Utilizador inválido", servico.Login(user).Message);
 
             var errada = servico.Login(new User { Username = "t_login", Password = "outra" });
             Assert.Equal(States.NOK, errada.State);
