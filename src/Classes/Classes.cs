@@ -195,10 +195,7 @@ namespace Classes
         public string Agencia { get; set; }
         public DateTime Data { get; set; }
     }
-}
 
-namespace Classes
-{
     public class clsEtiqueta
     {
         public TipoEtiqueta Format { get; set; }

@@ -56,10 +56,7 @@ namespace Integration.WebService.Returns
     {
         public List<Classes.Logistica.clsCaixa> Caixas;
     }
-}
 
-namespace Integration.WebService.Returns
-{
     public class getPedidoExpedicaoReturn : Return
     {
         public Classes.Logistica.clsPedidos_Expedicao Pedido;
