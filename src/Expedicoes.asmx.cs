@@ -29,8 +29,7 @@ namespace Integration.WebService
 
         public static bool checkIntern(string codigo)
         {
-            List<CodigoPostalInterno> internos = new List<CodigoPostalInterno>();
-            internos = bllCodigos_Postais.ListaInternosSemRotaESCach();
+            List<CodigoPostalInterno> internos = bllCodigos_Postais.ListaInternosSemRotaESCach();
 
             string codigo_postal = codigo.Substring(0, 4);
 
@@ -61,8 +60,7 @@ namespace Integration.WebService
 
         public static bool checkInternOrigemGeralSede(string codigo)
         {
-            List<CodigoPostalInterno> internos = new List<CodigoPostalInterno>();
-            internos = bllCodigos_Postais.ListaInternosCachGeralSede();
+            List<CodigoPostalInterno> internos = bllCodigos_Postais.ListaInternosCachGeralSede();
 
             string codigo_postal = codigo.Substring(0, 4);
 
@@ -93,8 +91,7 @@ namespace Integration.WebService
 
         public static bool checkInternRotaES(string codigo)
         {
-            List<CodigoPostalInterno> internos = new List<CodigoPostalInterno>();
-            internos = bllCodigos_Postais.ListaInternosCachRotaES();
+            List<CodigoPostalInterno> internos = bllCodigos_Postais.ListaInternosCachRotaES();
 
             string codigo_postal = codigo.Substring(0, 4);
 
@@ -220,8 +217,7 @@ namespace Integration.WebService
                     throw new Exception("Não tem o serviço ativo!");
 
                 bool ServicoPacote = false;
-                List<clsServico_Pacotes> ServicoPacotesCount = new List<clsServico_Pacotes>();
-                ServicoPacotesCount = bllServico_Pacotes.ListaCompleta(Pedido.Expedicao.Servico);
+                List<clsServico_Pacotes> ServicoPacotesCount = bllServico_Pacotes.ListaCompleta(Pedido.Expedicao.Servico);
                 for (int i = 0; i < ServicoPacotesCount.Count; i++)
                 {
                     if (ServicoPacotesCount[i].Pacotes.ToLower() == Pedido.Expedicao.TipoPacote.ToLower())
@@ -262,7 +258,8 @@ namespace Integration.WebService
                     Entidade entidade_faturacao = Entidades.Ficha(entidadeid_faturacao);
                     string codigoentidade_faturacao = entidade_faturacao.Codigo;
                     lstvol = bllServicos.VolumetriaServicos(codigoentidade_faturacao, Servico);
-                    if (lstvol != null && lstvol.Count > 0)                    {
+                    if (lstvol != null && lstvol.Count > 0)
+                    {
                         valorVolume = lstvol[0].Valor;
                     }
                     else
@@ -275,8 +272,7 @@ namespace Integration.WebService
                     clsServicos servico2 = bllServicos.Ficha(Servico);
                     item.Servico = servico2.ServicoInterno;
 
-                    var internos = new List<CodigoPostalInterno>();
-                    internos = bllCodigos_Postais.ListaInternosSemRotaESCach();
+                    var internos = bllCodigos_Postais.ListaInternosSemRotaESCach();
 
                     for (int i = 0; i <= internos.Count - 1; i++)
                     {
@@ -310,8 +306,7 @@ namespace Integration.WebService
                     clsServicos servico2 = bllServicos.Ficha(Servico);
                     item.Servico = servico2.ServicoInterno;
 
-                    var internos = new List<CodigoPostalInterno>();
-                    internos = bllCodigos_Postais.ListaInternosCachRotaES();
+                    var internos = bllCodigos_Postais.ListaInternosCachRotaES();
 
                     for (int i = 0; i <= internos.Count - 1; i++)
                     {
@@ -333,10 +328,8 @@ namespace Integration.WebService
                 if (ExisteServicoVolumetria == true)
                 {
                     decimal peso_volumetrico = 0;
-                    decimal peso_volumetrico_calculo = default(decimal);
-                    decimal peso_volumetrico_temp = default(decimal);
-                    peso_volumetrico_calculo = Pedido.Expedicao.Altura * Pedido.Expedicao.Largura * Pedido.Expedicao.Comprimento;
-                    peso_volumetrico_temp = peso_volumetrico_calculo * valorVolume * Pedido.Expedicao.NCaixas;
+                    decimal peso_volumetrico_calculo = Pedido.Expedicao.Altura * Pedido.Expedicao.Largura * Pedido.Expedicao.Comprimento;
+                    decimal peso_volumetrico_temp = peso_volumetrico_calculo * valorVolume * Pedido.Expedicao.NCaixas;
 
                     if (peso_volumetrico_temp > Pedido.Expedicao.PesoTotal)
                        peso_volumetrico =  peso_volumetrico_temp;
@@ -468,8 +461,7 @@ namespace Integration.WebService
                     throw new Exception("Não tem o serviço ativo!");
 
                 bool ServicoPacote = false;
-                List<clsServico_Pacotes> ServicoPacotesCount = new List<clsServico_Pacotes>();
-                ServicoPacotesCount = bllServico_Pacotes.ListaCompleta(Pedido.Expedicao.Servico);
+                List<clsServico_Pacotes> ServicoPacotesCount = bllServico_Pacotes.ListaCompleta(Pedido.Expedicao.Servico);
                 for (int i = 0; i < ServicoPacotesCount.Count; i++)
                 {
                     if (ServicoPacotesCount[i].Pacotes.ToLower() == Pedido.Expedicao.TipoPacote.ToLower())
@@ -527,8 +519,7 @@ namespace Integration.WebService
                     clsServicos servico2 = bllServicos.Ficha(Servico);
                     item.Servico = servico2.ServicoInterno;
 
-                    var internos = new List<CodigoPostalInterno>();
-                    internos = bllCodigos_Postais.ListaInternosSemRotaESCach();
+                    var internos = bllCodigos_Postais.ListaInternosSemRotaESCach();
 
                     for (int i = 0; i <= internos.Count - 1; i++)
                     {
@@ -562,8 +553,7 @@ namespace Integration.WebService
                     clsServicos servico2 = bllServicos.Ficha(Servico);
                     item.Servico = servico2.ServicoInterno;
 
-                    var internos = new List<CodigoPostalInterno>();
-                    internos = bllCodigos_Postais.ListaInternosCachRotaES();
+                    var internos = bllCodigos_Postais.ListaInternosCachRotaES();
 
                     for (int i = 0; i <= internos.Count - 1; i++)
                     {
@@ -579,10 +569,8 @@ namespace Integration.WebService
                 if (ExisteServicoVolumetria == true)
                 {
                     decimal peso_volumetrico = 0;
-                    decimal peso_volumetrico_calculo = default(decimal);
-                    decimal peso_volumetrico_temp = default(decimal);
-                    peso_volumetrico_calculo = Pedido.Expedicao.Pacote.Sum(x => x.Altura * x.Largura * x.Comprimento * x.NCaixas);
-                    peso_volumetrico_temp = peso_volumetrico_calculo * valorVolume;
+                    decimal peso_volumetrico_calculo = Pedido.Expedicao.Pacote.Sum(x => x.Altura * x.Largura * x.Comprimento * x.NCaixas);
+                    decimal peso_volumetrico_temp = peso_volumetrico_calculo * valorVolume;
                     decimal peso_total = Pedido.Expedicao.Pacote.Sum(x => x.PesoTotal);
 
                     if (peso_volumetrico_temp > peso_total)
@@ -653,7 +641,7 @@ namespace Integration.WebService
                 if (Etiqueta.Etiqueta == null) throw new Exception("Tipo de Etiqueta Inválida");
                 if ((!Etiqueta.ID.HasValue || Etiqueta.ID == Guid.Empty) && string.IsNullOrEmpty(Etiqueta.Numero)) throw new Exception("Carta de Porte Inválida");
 
-                var user = Etiqueta.Utilizador.Username.ToString();
+                var user = Etiqueta.Utilizador.Username;
 
                 if (user.Length > 10)
                 {
@@ -707,7 +695,7 @@ namespace Integration.WebService
                 if (Etiqueta.ID.HasValue && Etiqueta.ID == Guid.Empty) throw new Exception("ID Inválido");
                 if (Etiqueta.Numero.Count < 1) throw new Exception("Carta de Porte Inválida");
 
-                var user = Etiqueta.Utilizador.Username.ToString();
+                var user = Etiqueta.Utilizador.Username;
 
                 if (user.Length > 10)
                 {
