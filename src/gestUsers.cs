@@ -21,14 +21,11 @@ namespace Integration.WebService
 
         public static string Hash(string Texto, string Tipo)
         {
-            byte[] data = null;
             UnicodeEncoding ByteConverter = new UnicodeEncoding();
-            data = ByteConverter.GetBytes(Texto);
+            byte[] data = ByteConverter.GetBytes(Texto);
             HashAlgorithm HA = CryptoConfig.CreateFromName(Tipo) as HashAlgorithm;
             byte[] hash = HA.ComputeHash(data);
-            string hashString = "";
-            hashString = BitConverter.ToString(hash);
-            return hashString;
+            return BitConverter.ToString(hash);
         }
 
         public static clsUtilizadores Validate(User user)
