@@ -38,7 +38,7 @@ namespace Integration.WebService.Tests
             Assert.Equal(2, Paginas(porID.Etiquetas.Single().base64Label));
             var massivo = servico.Etiqueta(new EtiquetaExpedicaoRequest { Numero = criada.Numero, Etiqueta = label, Utilizador = new User { Username = "UserMassivot_exp_cli", Password = BaseDados.Password } });
             Assert.Equal(TipoEtiqueta.PDF, massivo.Etiqueta.Formato);
-            Assert.Equal(1, massivo.Etiquetas.Count);
+            Assert.Single(massivo.Etiquetas);
 
             var outroCliente = servico.Etiqueta(new EtiquetaExpedicaoRequest { Numero = criada.Numero, Etiqueta = label, Utilizador = new User { Username = "t_exp_cli2", Password = BaseDados.Password } });
             Assert.Equal(States.NOK, outroCliente.State);
